@@ -252,8 +252,7 @@ public class GUIBase : MonoBehaviour
 		int min = 0;
 		int sec = 0;
 		
-		// Exactly 60 stays as 00:60 because the loop needs more than 60.
-		while(time > 60) { min++; time -= 60; }
+		while(time >= 60) { min++; time -= 60; }
 		
 		sec = (int)time;
 		

@@ -43,16 +43,14 @@ public class LevelManager : MonoBehaviour
 			int preLevel=level;
 			level=value;
 			
-			// A rise in level plays decreaseSound and a fall plays increaseSound, as the fields
-			// are assigned.
 			if(preLevel<value) {
-				if(decreaseSound!=null)
-					AudioSource.PlayClipAtPoint(decreaseSound, Camera.main.transform.position);
+				if(increaseSound!=null)
+					AudioSource.PlayClipAtPoint(increaseSound, Camera.main.transform.position);
 			}
 			
 			if(preLevel>value) {
-				if(increaseSound!=null)
-					AudioSource.PlayClipAtPoint(increaseSound, Camera.main.transform.position);
+				if(decreaseSound!=null)
+					AudioSource.PlayClipAtPoint(decreaseSound, Camera.main.transform.position);
 			}
 			
 			// "N0" adds group separators, so 1200 shows as "1,200" in en-US.

@@ -83,7 +83,7 @@ public class NovaSweeperManager : MonoBehaviour
 	
 	public FlyInAndOut lunaFly;
 	public FlyInAndOut moonRise;
-	public ConstantRotation moonGlobe;
+	public PlanetRotation moonGlobe;
 	public AudioClip falloutSound;
 	public Range moonSpinInDuration = new Range(6, 8);
 	public float moonSpinInMagnitude = 100;
@@ -245,7 +245,7 @@ public class NovaSweeperManager : MonoBehaviour
 		float moonSpinHalfDuration = moonSpinInDuration.random / 2f;
 		float moonOldSpin;
 		float moonNewSpin = moonSpinInMagnitude;
-		ConstantRotation moonConstantRotation = moonGlobe.GetComponent(typeof(ConstantRotation)) as ConstantRotation;
+		PlanetRotation moonConstantRotation = moonGlobe.GetComponent(typeof(PlanetRotation)) as PlanetRotation;
 		
 		if(!moonConstantRotation)
 			yield break;

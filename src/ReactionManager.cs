@@ -76,6 +76,8 @@ public class ReactionManager : MonoBehaviour
 
 	public int				Par { get { return par; } set { par = value; parTextObject.text = "Par: " + par.ToString("N0"); } }
 
+	public float			Spacing { get { return spacing; } }
+
 
 	void	OnApplicationQuit ()
 	{

@@ -24,7 +24,7 @@ public class RemembranceManager : MonoBehaviour
 	
 	public FlyInAndOut lunaFly;
 	public FlyInAndOut moonRise;
-	public ConstantRotation moonGlobe;
+	public PlanetRotation moonGlobe;
 	
 	public RemembranceCard[] cardPrefabs;
 
@@ -387,6 +387,57 @@ public class RemembranceManager : MonoBehaviour
 
 		yield return 0;
 	}
+
+	IEnumerator InitiateNewGame ()
+	{
+		InitializeDifficulty();
+
+		cardsLeft = rowSize * rowSize;
+		Mismatches = 0;
+		GameTime = 0;
+
+		// Distinct prefabs are drawn at random and each goes in twice, so every number dealt
+		// forms exactly one pair.
+		List<RemembranceCard> prefabs = new List<RemembranceCard>(cardPrefabs);
+		List<RemembranceCard> deck = new List<RemembranceCard>();
+		while (deck.Count < cardsLeft) {
+			RemembranceCard prefab = prefabs[Random.Range(0, prefabs.Count)];
+			prefabs.Remove(prefab);
+			deck.Add(prefab);
+			deck.Add(prefab);
+		}
+
+		// Grid places are filled row by row from the top, each with a random card from the deck,
+		// one card a frame.
+		for (int i = 0; i < cardsLeft; i++) {
+			int pick = Random.Range(0, deck.Count);
+			RemembranceCard card = Instantiate(deck[pick], cardSpawnPoint.position, cardSpawnPoint.rotation) as RemembranceCard;
+			deck.RemoveAt(pick);
+			card.transform.parent = cardSack;
+			card.transform.localScale = Vector3.one * cardSpawnScale;
+			Vector3 place = new Vector3(i % rowSize - (rowSize - 1) / 2f, (rowSize - 1) / 2f - i / rowSize, 0) * cardSpacing;
+			StartCoroutine(FlyCard(card.transform, place));
+			yield return 0;
+		}
+	}
+
+	IEnumerator FlyCard (Transform card, Vector3 place)
+	{
+		AudioSourcex.PlayCrumbAtTransform(cardFlyCrumb, cardSpawnPoint);
+
+		Vector3 start = card.localPosition;
+		float time = 0f;
+
+		while (time < cardTravelTime) {
+			card.localPosition = Vector3.Lerp(start, place, time/cardTravelTime);
+			card.localScale = Vector3.one * Mathf.Lerp(cardSpawnScale, cardFinalScale, time/cardTravelTime);
+			time += Time.deltaTime;
+			yield return 0;
+		}
+
+		card.localPosition = place;
+		card.localScale = Vector3.one * cardFinalScale;
+	}
 	
 	void FlipCards ()
 	{
@@ -475,7 +526,7 @@ public class RemembranceManager : MonoBehaviour
 		
 		float degreesPerSecond = moonSpinInMagnitude;
 	
-		ConstantRotation rotationComponent = moonGlobe.GetComponent(typeof(ConstantRotation)) as ConstantRotation;
+		PlanetRotation rotationComponent = moonGlobe.GetComponent(typeof(PlanetRotation)) as PlanetRotation;
 		
 		if (!rotationComponent)
 		{

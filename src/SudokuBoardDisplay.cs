@@ -495,9 +495,7 @@ public class SudokuBoardDisplay : MonoBehaviour {
 		highlight.text = MatrixToBoardText(guides);
 		string markStr = "";		
 		
-		// Shows the mark preview only when the pointer chose the cell and it is empty. Here srow
-		// and scol can be -1 or 9, and the check does not guard them.
-		if(board.GetCell(srow,scol) == 0 && lastMoveWasMouse) {
+		if(WithinBoard() && board.GetCell(srow,scol) == 0 && lastMoveWasMouse) {
 			// The preview grid is 27 by 27, three mark slots per cell in each direction, matching
 			// mrow and mcol.
 			for(int i = 0; i < 9*3; i++) {

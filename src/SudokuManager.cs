@@ -155,7 +155,7 @@ public class SudokuManager : MonoBehaviour {
 		AudioManager.instance.PlayTitleMusic(0.25f);
 		
 		// Fireworks start after a random delay of 1 to 1.5 seconds.
-		Invoke("ToggleFireworksOn", Random.Range(1f, 1.5f));
+		Invoke("ToggleFireworksOn", UnityEngine.Random.Range(1f, 1.5f));
 		
 		congratsObject.active = true;
 		congratsObject.SendMessage("Fly", true);

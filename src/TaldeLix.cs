@@ -5,6 +5,7 @@
 [System.Serializable]
 public enum States
 {
+	Uninitiated = 0,        // No state set yet; a button active only in this state is never shown
 	BlockingAnimation = 1,  // No user input allowed, animations playing, etc.
 	Paused = 2,             // Game not processing user input, because its paused
 	DialogBox = 4,          // Displaying a modal dialog
