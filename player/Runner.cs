@@ -10,6 +10,7 @@ public class Runner
 	/// <summary>Registers the scenes and loads "Startup", whose StartupManager loads game.</summary>
 	public Runner(string game)
 	{
+		Host.QuitRequested = false;
 		Scenes.RegisterAll(game);
 		Host.LoadScene("Startup");
 	}
@@ -58,6 +59,7 @@ public class Runner
 		case "down": Host.MouseButton(int.Parse(rest), true); break;
 		case "up": Host.MouseButton(int.Parse(rest), false); break;
 		case "click": Click(rest); break;
+		case "hover": Hover(rest); break;
 		case "show":
 			foreach (string shown in Host.ScreenLines()) Host.Out.WriteLine(shown);
 			Host.Out.Flush();
@@ -68,22 +70,24 @@ public class Runner
 			break;
 		default: Console.Error.WriteLine("unknown command: " + line); break;
 		}
+		if (Host.QuitRequested && !Quitted) Quit();
+	}
+
+	GameObject hovered;
+
+	/// <summary>The pointer rests on the Nth active object named NAME: the one it leaves gets OnMouseExit, this one OnMouseEnter; no name leaves only.</summary>
+	public void Hover(string nameAndNumber)
+	{
+		if (hovered != null) Host.MouseEvent(hovered, "OnMouseExit");
+		hovered = nameAndNumber == "" ? null : Find(nameAndNumber);
+		if (hovered != null) Host.MouseEvent(hovered, "OnMouseEnter");
 	}
 
 	/// <summary>The Nth active object of that name gets a whole click, the left button down for one frame.</summary>
 	public void Click(string nameAndNumber)
 	{
-		string[] words = nameAndNumber.Split(' ');
-		int nth = 1;
-		string name = nameAndNumber;
-		if (words.Length > 1 && int.TryParse(words[^1], out nth)) name = string.Join(" ", words[..^1]);
-		else nth = 1;
-		GameObject target = Host.FindActive(name, nth);
-		if (target == null)
-		{
-			Console.Error.WriteLine("no active object " + nameAndNumber);
-			return;
-		}
+		GameObject target = Find(nameAndNumber);
+		if (target == null) return;
 		Host.MouseEvent(target, "OnMouseEnter");
 		Host.MouseButton(0, true);
 		Host.MouseEvent(target, "OnMouseDown");
@@ -91,5 +95,17 @@ public class Runner
 		Host.MouseButton(0, false);
 		Host.MouseEvent(target, "OnMouseUp");
 		Host.MouseEvent(target, "OnMouseExit");
+	}
+
+	static GameObject Find(string nameAndNumber)
+	{
+		string[] words = nameAndNumber.Split(' ');
+		int nth = 1;
+		string name = nameAndNumber;
+		if (words.Length > 1 && int.TryParse(words[^1], out nth)) name = string.Join(" ", words[..^1]);
+		else nth = 1;
+		GameObject target = Host.FindActive(name, nth);
+		if (target == null) Console.Error.WriteLine("no active object " + nameAndNumber);
+		return target;
 	}
 }

@@ -377,7 +377,7 @@ public class GUIBase : MonoBehaviour
 			Process.Start("open", "http://games.example/");
 			break;
 		default: // default
-			Process.Start("http://games.example/");
+			Process.Start(new ProcessStartInfo("http://games.example/") { UseShellExecute = true });
 			break;
 		}
 

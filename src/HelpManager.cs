@@ -68,7 +68,7 @@ public class HelpManager : MonoBehaviour
 			
 		default:
 			// Points to help/index.html inside the player data folder.
-			Process.Start("file:///"+Application.dataPath+"/help/index.html");
+			Process.Start(new ProcessStartInfo("file:///"+Application.dataPath+"/help/index.html") { UseShellExecute = true });
 			break;
 		}
 		switchBack = true;

@@ -599,7 +599,7 @@ public partial class NovaSweeperBoard : MonoBehaviour
 	
 	IEnumerator Lose()
 	{
-		Transform canvas = transform.parent;
+		Transform canvas = transform;
 		
 		float time = 0;
 		float period = 0.5f;
@@ -623,7 +623,7 @@ public partial class NovaSweeperBoard : MonoBehaviour
 			yield return null;
 		}
 		
-		// Shrinks the parent by 2 units per second, unscaled, until it collapses.
+		// Shrinks the board by 2 units per second, unscaled, until it collapses.
 		while(canvas.transform.localScale.x > 0)
 		{
 			canvas.transform.localScale -= Time.unscaledDeltaTime*Vector3.one*2;

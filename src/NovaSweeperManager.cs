@@ -143,7 +143,7 @@ public class NovaSweeperManager : MonoBehaviour
 			case Difficulty.Satellite:
 				return "Satellite (9x9 and 10 supernovas)";
 			case Difficulty.Moon:
-				return "Moon (14x14 and 35 supernovas)";
+				return "Moon (14x14 and 30 supernovas)";
 			case Difficulty.Lunatic:
 			// Any value outside the enum falls through to the Lunatic text.
 			default:

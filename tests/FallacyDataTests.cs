@@ -8,8 +8,11 @@ public class FallacyDataTests
 {
 	static FallacyData LoadFrom(string dataPath)
 	{
+		string shipped = Host.DataPath;
 		Host.DataPath = dataPath;
-		return new GameObject("Fallacy Data").AddComponent(typeof(FallacyData)) as FallacyData;
+		FallacyData data = new GameObject("Fallacy Data").AddComponent(typeof(FallacyData)) as FallacyData;
+		Host.DataPath = shipped;
+		return data;
 	}
 
 	static FallacyData Load(string sillies, params string[] quizzes)

@@ -20,8 +20,12 @@ public class ReactionTests
 		ReactionLevelManager prefab = Host.MakePrefab(new GameObject("Level Manager")).AddComponent(typeof(ReactionLevelManager)) as ReactionLevelManager;
 		prefab.pieceTokens = Tokens;
 		prefab.piecePrefabs = prefabs;
+		// DataPath is put back, so the scene tests that follow read the shipped courses.
+		string shipped = Host.DataPath;
 		Host.DataPath = dataPath;
-		return UnityEngine.Object.Instantiate(prefab) as ReactionLevelManager;
+		ReactionLevelManager manager = UnityEngine.Object.Instantiate(prefab) as ReactionLevelManager;
+		Host.DataPath = shipped;
+		return manager;
 	}
 
 	static string Level(int par, params string[] rows)

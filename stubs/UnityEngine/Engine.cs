@@ -132,7 +132,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static readonly HashSet<string> held = new HashSet<string>(), pressed = new HashSet<string>();
-		internal static readonly bool[] mouseHeld = new bool[3], mousePressed = new bool[3];
+		internal static readonly bool[] mouseHeld = new bool[7], mousePressed = new bool[7];
 		internal static string typed = "";
 
 		public static Vector3 mousePosition;
@@ -151,8 +151,8 @@ namespace UnityEngine
 		{
 			held.Clear();
 			pressed.Clear();
-			Array.Clear(mouseHeld, 0, 3);
-			Array.Clear(mousePressed, 0, 3);
+			Array.Clear(mouseHeld);
+			Array.Clear(mousePressed);
 		}
 
 		/// <summary>Unity's name of a key code, as GetKey(string) takes it.</summary>

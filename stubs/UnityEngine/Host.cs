@@ -87,6 +87,7 @@ namespace UnityEngine
 			Screen.fullScreen = false;
 			PrefsFile = null;
 			Platform = RuntimePlatform.LinuxPlayer;
+			DataPath = Path.Combine(AppContext.BaseDirectory, "data");
 			QuitRequested = false;
 			ExceptionCount = 0;
 			hitElement = null;
@@ -306,7 +307,7 @@ namespace UnityEngine
 			}
 
 			Input.pressed.Clear();
-			Array.Clear(Input.mousePressed, 0, 3);
+			Array.Clear(Input.mousePressed);
 			Input.typed = "";
 			hitElement = null;
 
