@@ -6,17 +6,10 @@ using Xunit;
 /// <summary>Echo, the scene "Simon", played through the player's runner.</summary>
 public class EchoTests : Play
 {
-	void Until(Func<bool> condition, float seconds = 30f)
-	{
-		for (int i = 0; i < seconds * 30 && !condition(); i++) runner.Frames(1);
-		Assert.True(condition());
-	}
-
 	/// <summary>Past the splash and the code dialog, between games.</summary>
 	void BetweenGames()
 	{
-		Start("Simon");
-		Until(() => StateManager.instance.State == States.CodeBox);
+		ToCodeDialog("Simon");
 		Run("click Code Later");
 		Until(() => StateManager.instance.State == States.BetweenGames);
 	}
@@ -70,8 +63,7 @@ public class EchoTests : Play
 	[Fact]
 	public void CodeDialogCancelReturnsWhileTimeIsLeftAndKeepsIt()
 	{
-		Start("Simon");
-		Until(() => StateManager.instance.State == States.CodeBox);
+		ToCodeDialog("Simon");
 		Run("wait 3", "click Code Later");
 		Assert.NotEqual(States.CodeBox, StateManager.instance.State);
 		Assert.DoesNotContain("Code Dialog", Screen());
@@ -79,8 +71,7 @@ public class EchoTests : Play
 		int left = PlayerPrefs.GetInt("TrialTimeLeft");
 		Assert.InRange(left, 3590, 3597);
 
-		Start("Simon");
-		Until(() => StateManager.instance.State == States.CodeBox);
+		ToCodeDialog("Simon");
 		Run("wait 1");
 		string shown = Screen().Split('\n').Single(l => l.StartsWith("Code Dialog/Time Left: "));
 		Assert.InRange(TimeSpan.ParseExact(shown.Substring(23, 5), @"mm\:ss", null).TotalSeconds, left - 3, left);
@@ -90,8 +81,7 @@ public class EchoTests : Play
 	public void CodeDialogCancelQuitsOnceTheTrialHasRunOut()
 	{
 		PlayerPrefs.SetInt("TrialTimeLeft", 1);
-		Start("Simon");
-		Until(() => StateManager.instance.State == States.CodeBox);
+		ToCodeDialog("Simon");
 		Run("wait 2");
 		Assert.Contains("Later Text: Quit", Screen());
 		Run("click Code Later");

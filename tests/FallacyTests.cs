@@ -5,12 +5,6 @@ using Xunit;
 
 public class FallacyTests : Play
 {
-	void Until(Func<bool> condition)
-	{
-		for (int i = 0; i < 3000 && !condition(); i++) runner.Frames(1);
-		Assert.True(condition());
-	}
-
 	/// <summary>Plays the first quiz from the new-game dialog by clicks; the question at wrongAt (0 is the first real one) gets a wrong answer.</summary>
 	void PlayQuiz(int wrongAt = -1)
 	{

@@ -29,6 +29,20 @@ public abstract class Play : IDisposable
 		Run(script);
 	}
 
+	/// <summary>Runs frames until condition holds, for at most the given seconds of game time.</summary>
+	protected void Until(Func<bool> condition, float seconds = 100f)
+	{
+		for (int i = 0; i < seconds * 30 && !condition(); i++) runner.Frames(1);
+		Assert.True(condition());
+	}
+
+	/// <summary>Starts game and waits out the splash until the code dialog shows.</summary>
+	protected void ToCodeDialog(string game)
+	{
+		Start(game);
+		Until(() => StateManager.instance.State == States.CodeBox);
+	}
+
 	protected void Run(params string[] script)
 	{
 		foreach (string line in script) runner.Execute(line);

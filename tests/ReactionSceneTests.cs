@@ -8,16 +8,9 @@ public class ReactionSceneTests : Play
 {
 	static ReactionManager Game { get { return ReactionManager.instance; } }
 
-	void Until(Func<bool> condition, float seconds = 30f)
-	{
-		for (int i = 0; i < seconds * 30 && !condition(); i++) runner.Frames(1);
-		Assert.True(condition());
-	}
-
 	void NewGame()
 	{
-		Start("Reaction");
-		Until(() => StateManager.instance.State == States.CodeBox);
+		ToCodeDialog("Reaction");
 		Run("click Code Later");
 		Until(() => StateManager.instance.State == States.NewGameDialog);
 		Run("click New Game OK");

@@ -68,16 +68,10 @@ public class SharedClassTests : Play
 		Assert.Equal("00", CharacterManager.instance.characterMesh.material.mainTexture.name);
 	}
 
-	void ToCodeDialog()
-	{
-		Start("Simon");
-		for (int i = 0; i < 900 && StateManager.instance.State != States.CodeBox; i++) runner.Frames(1);
-	}
-
 	[Fact]
 	public void CodesOfTheWrongLengthShapeLetterRunsOrChecksumAreRefused()
 	{
-		ToCodeDialog();
+		ToCodeDialog("Simon");
 		GUIBase gui = GUIBase.instance;
 		Assert.False(gui.Valid("12AB-FV12-34GN-5678-NZ9"));
 		Assert.False(gui.Valid("12AB+FV12-34GN-5678-NZ90"));
@@ -94,7 +88,7 @@ public class SharedClassTests : Play
 	[Fact]
 	public void ButtonsShowOnlyInTheirStates()
 	{
-		ToCodeDialog();
+		ToCodeDialog("Simon");
 		Assert.Contains("Code Dialog/Code Later", Screen());
 		Assert.DoesNotContain("Code Dialog/Enter Code", Screen());
 		Assert.DoesNotContain("New Game Button", Screen());
@@ -107,7 +101,7 @@ public class SharedClassTests : Play
 	[Fact]
 	public void PauseStopsTimeAndAudioThenRestoresTheState()
 	{
-		ToCodeDialog();
+		ToCodeDialog("Simon");
 		StateManager.instance.State = States.Playing;
 		AudioSource music = AudioManager.instance.audio;
 		Assert.True(music.isPlaying);

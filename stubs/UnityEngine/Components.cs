@@ -8,12 +8,10 @@ namespace UnityEngine
 {
 	public class Texture : Object
 	{
-		public int width = 64, height = 64;
 	}
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 	}
 
 	public class AudioClip : Object
@@ -21,8 +19,6 @@ namespace UnityEngine
 		internal float clipLength;
 		public float length { get { return clipLength; } }
 	}
-
-	public class Shader : Object { }
 
 	public class Material : Object
 	{
@@ -59,8 +55,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Renderer { }
-
 	public class TextMesh : Component
 	{
 		public string text = "";
@@ -78,14 +72,12 @@ namespace UnityEngine
 		public string text = "";
 		public Font font;
 		public Material material = new Material();
-		public Vector2 pixelOffset;
 	}
 
 	public class GUITexture : GUIElement
 	{
 		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Rect pixelInset;
 	}
 
 	public class GUILayer : Behaviour
@@ -102,7 +94,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
 
 		public static Camera main
@@ -138,8 +129,8 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f;
-		public bool loop, playOnAwake, mute;
+		public float volume = 1f;
+		public bool loop;
 		internal float startedAt;
 		bool playing;
 
@@ -167,29 +158,24 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public static int pixelLightCount = 4;
-		public float intensity = 1f, range = 10f;
+		public float intensity = 1f;
 		public Color color = Color.white;
 	}
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity;
-		public bool isKinematic, useGravity = true;
-		public void AddForce(Vector3 force, ForceMode mode) { velocity += force; }
-		public void AddTorque(Vector3 torque, ForceMode mode) { angularVelocity += torque; }
+		public void AddForce(Vector3 force, ForceMode mode) { }
+		public void AddTorque(Vector3 torque, ForceMode mode) { }
 	}
 
 	public class ParticleEmitter : Component
 	{
 		public bool emit = true, enabled = true;
 		public float minEmission = 50f, maxEmission = 50f;
-		public void Emit() { }
-		public void ClearParticles() { }
 	}
 
 	public class AnimationClip : Object
 	{
-		public float length;
 	}
 
 	public class AnimationState
@@ -208,13 +194,6 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return states.GetEnumerator(); }
 	}
 
-	[System.Serializable]
-	public struct Vector2
-	{
-		public float x, y;
-		public Vector2(float x, float y) { this.x = x; this.y = y; }
-	}
-
 	public static class GL
 	{
 		public const int QUADS = 7;
@@ -223,10 +202,7 @@ namespace UnityEngine
 		public static void LoadOrtho() { }
 		public static void Begin(int mode) { }
 		public static void End() { }
-		public static void Vertex3(float x, float y, float z) { }
 		public static void Vertex(Vector3 v) { }
 		public static void TexCoord2(float x, float y) { }
-		public static void TexCoord(Vector3 v) { }
-		public static void Color(Color c) { }
 	}
 }

@@ -100,7 +100,7 @@ namespace UnityEngine
 		public static void RegisterScene(string name, Action compose) { scenes[name] = compose; }
 
 		public static AudioClip MakeClip(string name, float length) { return new AudioClip { name = name, clipLength = length }; }
-		public static Texture2D MakeTexture(string name) { return new Texture2D(64, 64) { name = name }; }
+		public static Texture2D MakeTexture(string name) { return new Texture2D { name = name }; }
 
 		/// <summary>Takes a hierarchy out of the scene: a template for Instantiate, never found or updated.</summary>
 		public static T MakePrefab<T>(T obj) where T : Object

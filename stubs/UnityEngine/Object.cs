@@ -61,7 +61,6 @@ namespace UnityEngine
 		internal readonly long order = Host.NextOrder();
 		string objectTag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -122,9 +121,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && c.Alive); }
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && c.Alive); }
-
-		public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && c.Alive).ToArray(); }
 
 		public static GameObject FindWithTag(string tag)
 		{
@@ -147,7 +143,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 	}
 
 	public class Component : Object
@@ -164,8 +159,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
 
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
@@ -180,7 +173,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return owner.rigidbody; } }
 		public ParticleEmitter particleEmitter { get { return owner.particleEmitter; } }
 		public Animation animation { get { return owner.animation; } }
-		public Camera camera { get { return owner.camera; } }
 	}
 
 	public class Behaviour : Component
@@ -226,7 +218,6 @@ namespace UnityEngine
 		public void CancelInvoke() { Host.invokes.RemoveAll(i => i.owner == this); }
 		public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
@@ -288,16 +279,10 @@ namespace UnityEngine
 			set { localRotation = value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-
 		public Vector3 forward { get { return Vector3.forward; } }
 		public Vector3 up { get { return Vector3.up; } }
-		public Vector3 right { get { return Vector3.right; } }
 
 		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 
 		public Transform Find(string path)
 		{
@@ -313,22 +298,11 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return children.Where(c => c.Alive).ToList().GetEnumerator(); }
 
 		public void Rotate(Vector3 eulerAngles) { localRotation = localRotation * Quaternion.Euler(eulerAngles); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis * angle); }
-		public void Translate(Vector3 translation) { position += translation; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 		public Vector3 TransformDirection(Vector3 direction) { return direction; }
-		public Vector3 TransformPoint(Vector3 point) { return position + Vector3.Scale(lossyScale, point); }
-		public void LookAt(Transform target) { }
-		public void LookAt(Vector3 target) { }
-		public bool IsChildOf(Transform other) { return this == other || (parentTransform != null && parentTransform.IsChildOf(other)); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
@@ -340,11 +314,5 @@ namespace UnityEngine
 	public sealed class ContextMenu : Attribute
 	{
 		public ContextMenu(string name) { }
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute
-	{
-		public AddComponentMenu(string name) { }
 	}
 }
