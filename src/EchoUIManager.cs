@@ -245,7 +245,7 @@ public class EchoUIManager : MonoBehaviour {
 		endGameDialog.SetActive(true);
 		
 		// unless running on a Mac, disable the Send To A Friend button
-		if (Application.platform != RuntimePlatform.OSXEditor && Application.platform != RuntimePlatform.OSXPlayer) {
+		if (Application.platform != RuntimePlatform.OSXEditor && Application.platform != RuntimePlatform.OSXPlayer && Application.platform != RuntimePlatform.OSXDashboardPlayer && Application.platform != RuntimePlatform.OSXWebPlayer) {
 			// Deactivates the button and all its children.
 			endGameSendToAFriend.SetActiveRecursively(false);
 		}

@@ -281,7 +281,7 @@ public class SudokuUIManager : MonoBehaviour {
 		StateManager.instance.State =  States.EndGameDialog;
 		endGameDialog.SetActive(true);
 		
-		if (Application.platform != RuntimePlatform.OSXEditor && Application.platform != RuntimePlatform.OSXPlayer) {
+		if (Application.platform != RuntimePlatform.OSXEditor && Application.platform != RuntimePlatform.OSXPlayer && Application.platform != RuntimePlatform.OSXDashboardPlayer && Application.platform != RuntimePlatform.OSXWebPlayer) {
 			endGameSendToAFriend.SetActiveRecursively(false);
 		}
 		
