@@ -175,7 +175,7 @@ public static partial class Scenes
 		var titles = Add<FlyInAndOut>(Make("Titles"));
 		titles.outPosition = new Vector3(0, 1, 0);
 		splash.titles = titles;
-		var bigBang = Image("Big Bang", titles.transform, 0.5f, 0.7f).gameObject;
+		var bigBang = Image("Title Burst", titles.transform, 0.5f, 0.7f).gameObject;
 		splash.bigBang = Zoom(bigBang);
 		Fly(bigBang, new Vector3(0.5f, 1.2f, 0), bigBang.transform.localPosition);
 		var brainGames = Image("Brain Games", titles.transform, 0.5f, 0.5f).gameObject;
