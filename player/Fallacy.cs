@@ -20,10 +20,7 @@ public static partial class Scenes
 		}));
 
 		fallacy.wizFly = Fly(CharacterManagerRoot(manager), new Vector3(-12, -2, 0), Vector3.zero);
-		var congratulations = Text("Congratulations", null, 0.5f, 0.75f);
-		fallacy.congratulationsText = congratulations;
-		Fly(congratulations.gameObject, new Vector3(0.5f, 1.2f, 0), congratulations.transform.localPosition);
-		congratulations.gameObject.active = false;
+		fallacy.congratulationsText = Congratulations("");
 		fallacy.newGameEffect = Make("New Game Effect");
 		fallacy.newGameEffectOverlay = Make("New Game Overlay");
 		fallacy.newGameZap = Crumb("zap");

@@ -28,9 +28,7 @@ public static partial class Scenes
 		nova.falloutSound = Clip("fallout");
 		nova.winSound = Crumb("win");
 		nova.fireworksGuns = Make("Fireworks Guns");
-		var congratulations = Text("Congratulations", null, 0.5f, 0.75f, "Congratulations!");
-		nova.congratsObject = Fly(congratulations.gameObject, new Vector3(0.5f, 1.2f, 0), congratulations.transform.localPosition).gameObject;
-		nova.congratsObject.active = false;
+		nova.congratsObject = Congratulations("Congratulations!").gameObject;
 
 		Button("Flag Button", null, 0.85f, 0.4f, manager, "FlagButtonPressed", States.Playing);
 		Button("Unsure Button", null, 0.85f, 0.3f, manager, "UnsureButtonPressed", States.Playing);

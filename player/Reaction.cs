@@ -50,10 +50,7 @@ public static partial class Scenes
 		reaction.retryLevelButton = retry;
 
 		reaction.sunFly = Fly(Model("Sun", null, 4f, 3f, 5f).gameObject, new Vector3(9f, 3f, 5f), new Vector3(4f, 3f, 5f));
-		var congratulations = Text("Congratulations", null, 0.5f, 0.75f, "Course Complete!");
-		reaction.congratsObject = congratulations.gameObject;
-		Fly(congratulations.gameObject, new Vector3(0.5f, 1.2f, 0), congratulations.transform.localPosition);
-		congratulations.gameObject.active = false;
+		reaction.congratsObject = Congratulations("Course Complete!").gameObject;
 		reaction.fireworksGuns = Make("Fireworks");
 		reaction.asteroidLightningEmitter = Make("Asteroid Lightning");
 		reaction.asteroidLightningTarget = Place("Lightning Target", null, 0f, 0.5f);

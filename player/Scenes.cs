@@ -210,6 +210,15 @@ public static partial class Scenes
 		return fly;
 	}
 
+	/// <summary>The congratulations text that flies in from above, hidden until the game shows it.</summary>
+	static GUIText Congratulations(string text)
+	{
+		var congratulations = Text("Congratulations", null, 0.5f, 0.75f, text);
+		Fly(congratulations.gameObject, new Vector3(0.5f, 1.2f, 0), congratulations.transform.localPosition);
+		congratulations.gameObject.active = false;
+		return congratulations;
+	}
+
 	static ZoomInOut Zoom(GameObject go)
 	{
 		var zoom = Add<ZoomInOut>(go);

@@ -12,10 +12,7 @@ public static partial class Scenes
 		Wire(Add<EchoUIManager>(manager), Dialogs(manager));
 
 		echo.wizFly = Fly(CharacterManagerRoot(manager), new Vector3(-12, -2, 0), Vector3.zero);
-		var congratulations = Text("Congratulations", null, 0.5f, 0.75f);
-		echo.congratulationsText = congratulations;
-		Fly(congratulations.gameObject, new Vector3(0.5f, 1.2f, 0), congratulations.transform.localPosition);
-		congratulations.gameObject.active = false;
+		echo.congratulationsText = Congratulations("");
 		echo.skillTextObject = Text("Skill", null, 0.8f, 0.97f);
 
 		string[] keys = { "up", "right", "down", "left" }, colours = { "Red", "Green", "Blue", "Yellow" };

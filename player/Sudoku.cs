@@ -30,9 +30,7 @@ public static partial class Scenes
 		Text("Time", null, 0.8f, 0.97f).gameObject.tag = "Time Object";
 		sudoku.brainUsageObject = Text("IQ Score", null, 0.5f, 0.97f);
 		sudoku.brainUsageObject.gameObject.tag = "IQ Score Object";
-		var congratulations = Text("Congratulations", null, 0.5f, 0.75f, "Solved!").gameObject;
-		sudoku.congratsObject = Fly(congratulations, new Vector3(0.5f, 1.2f, 0), congratulations.transform.localPosition).gameObject;
-		congratulations.active = false;
+		sudoku.congratsObject = Congratulations("Solved!").gameObject;
 
 		var sun = Model("Sun", null, 12f, 8f, 5f).gameObject;
 		sudoku.sunFly = Fly(sun, sun.transform.localPosition, new Vector3(6f, 3f, 5f));
