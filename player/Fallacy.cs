@@ -21,8 +21,8 @@ public static partial class Scenes
 
 		fallacy.wizFly = Fly(CharacterManagerRoot(manager), new Vector3(-12, -2, 0), Vector3.zero);
 		fallacy.congratulationsText = Congratulations("");
-		fallacy.newGameEffect = Make("New Game Effect");
-		fallacy.newGameEffectOverlay = Make("New Game Overlay");
+		fallacy.newGameEffect = Effect("New Game Effect");
+		fallacy.newGameEffectOverlay = Overlay();
 		fallacy.newGameZap = Crumb("zap");
 		fallacy.questionTextObject = Text("Question Counter", null, 0.8f, 0.97f);
 
@@ -50,7 +50,7 @@ public static partial class Scenes
 		fallacy.crowdCheerClips = new[] { Clip("cheer") };
 		fallacy.crowdAwwClips = new[] { Clip("aww") };
 		fallacy.nightObjects = new[] { Add<NightMaterialFader>(Model("Sky", null, 0, 0, 10).gameObject).gameObject };
-		fallacy.fireworksContainer = Make("Fireworks");
+		fallacy.fireworksContainer = Fireworks("Fireworks");
 
 		// One overlay with its title and body serves every entry of the encyclopedia.
 		var overlay = Add<GUITextureFader>(Image("Encyclopedia Overlay", null, 0.5f, 0.5f).gameObject);

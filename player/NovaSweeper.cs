@@ -27,7 +27,8 @@ public static partial class Scenes
 		nova.moonGlobe.magnitude = 10f;
 		nova.falloutSound = Clip("fallout");
 		nova.winSound = Crumb("win");
-		nova.fireworksGuns = Make("Fireworks Guns");
+		Add<CameraWaver>(GameObject.FindWithTag("MainCamera"));
+		nova.fireworksGuns = Fireworks("Fireworks Guns");
 		nova.congratsObject = Congratulations("Congratulations!").gameObject;
 
 		Button("Flag Button", null, 0.85f, 0.4f, manager, "FlagButtonPressed", States.Playing);

@@ -51,8 +51,8 @@ public static partial class Scenes
 
 		reaction.sunFly = Fly(Model("Sun", null, 4f, 3f, 5f).gameObject, new Vector3(9f, 3f, 5f), new Vector3(4f, 3f, 5f));
 		reaction.congratsObject = Congratulations("Course Complete!").gameObject;
-		reaction.fireworksGuns = Make("Fireworks");
-		reaction.asteroidLightningEmitter = Make("Asteroid Lightning");
+		reaction.fireworksGuns = Fireworks("Fireworks");
+		reaction.asteroidLightningEmitter = Lightning("Asteroid Lightning");
 		reaction.asteroidLightningTarget = Place("Lightning Target", null, 0f, 0.5f);
 		reaction.gameAsteroid = Place("Game Asteroid", null, 0f, 0.5f);
 		reaction.fullAsteroid = Model("Full Asteroid", null, 0f, 0.5f, 1f).transform;

@@ -46,7 +46,7 @@ public static partial class Scenes
 		}).ToArray();
 		remembrance.bigSparkleEffect = Host.MakePrefab(Make("Big Sparkle"));
 		remembrance.correctEffect = Host.MakePrefab(Make("Correct Effect"));
-		remembrance.fireworksGuns = Make("Fireworks");
+		remembrance.fireworksGuns = Fireworks("Fireworks");
 
 		remembrance.cardFlyCrumb = Crumb("card fly");
 		remembrance.boardClearCrumb = Crumb("board clear");

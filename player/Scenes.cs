@@ -219,6 +219,39 @@ public static partial class Scenes
 		return congratulations;
 	}
 
+	/// <summary>A particle effect, off until "Toggle" switches it on.</summary>
+	static GameObject Effect(string name)
+	{
+		var go = Make(name);
+		Add<ParticleEmitter>(go).emit = false;
+		Add<ParticleToggle>(go);
+		return go;
+	}
+
+	/// <summary>Fireworks: an effect whose emission the quality level scales.</summary>
+	static GameObject Fireworks(string name)
+	{
+		var go = Effect(name);
+		Add<ParticleCountQuality>(go);
+		return go;
+	}
+
+	/// <summary>Lightning: an effect whose particles go toward the target that "SetTarget" gives.</summary>
+	static GameObject Lightning(string name)
+	{
+		var go = Effect(name);
+		Add<ParticleAim>(go);
+		return go;
+	}
+
+	/// <summary>The new-game overlay: a flash over the screen, hidden until "SetVisible" shows it.</summary>
+	static GameObject Overlay()
+	{
+		var overlay = Model("New Game Overlay", null, 0f, 0f, -1f);
+		overlay.enabled = false;
+		return Add<RendererVisibility>(overlay.gameObject).gameObject;
+	}
+
 	static ZoomInOut Zoom(GameObject go)
 	{
 		var zoom = Add<ZoomInOut>(go);
@@ -246,7 +279,7 @@ public static partial class Scenes
 		gui.token13 = "Quit";
 		gui.yayCrumb = Crumb("code accepted");
 		gui.nayCrumb = Crumb("code later");
-		gui.fireworks = Make("Code Fireworks");
+		gui.fireworks = Fireworks("Code Fireworks");
 		gui.codeDialog = Dialog("Code Dialog", d =>
 		{
 			gui.title = Text("Code Title", d, 0.5f, 0.8f, "Enter your code");

@@ -25,14 +25,15 @@ public static partial class Scenes
 			button.noteNumber = i;
 			button.m_Lights = new[] { Add<Light>(Make("Light", planet.transform)) };
 			button.m_Fallbacks = new Renderer[0];
+			Add<FloatAroundBase>(planet.gameObject);
 			Add<AudioSource>(planet.gameObject).clip = Clip("note " + colours[i].ToLowerInvariant());
 			return button;
 		}).ToArray();
 		// A mix moves each planet one place on; it takes the key of the planet it displaces, so each key stays with its place.
 		for (int i = 0; i < 4; i++) echo.buttons[i].planetToTheLeft = echo.buttons[(i + 1) % 4];
 
-		echo.newGameEffect = Make("New Game Effect");
-		echo.newGameEffectOverlay = Make("New Game Overlay");
+		echo.newGameEffect = Effect("New Game Effect");
+		echo.newGameEffectOverlay = Overlay();
 		echo.newGameZap = Crumb("zap");
 		EchoManager.GameDescription Game(float start, float add, float mixEms, float reversals) => new EchoManager.GameDescription
 		{
@@ -51,7 +52,7 @@ public static partial class Scenes
 		echo.roundTypeScoreWeights = new EchoManager.RoundTypeScoreWeights();
 		echo.debug = new EchoManager.EchoDebug { skillOverride = new EchoManager.EchoDebug.Skill(), gameTypeOverride = new EchoManager.EchoDebug.GameType() };
 		echo.nightObjects = new[] { Add<NightMaterialFader>(Model("Sky", null, 0, 0, 10).gameObject).gameObject };
-		echo.fireworksContainer = Make("Fireworks");
+		echo.fireworksContainer = Fireworks("Fireworks");
 		echo.crowdCheerClips = new[] { Clip("cheer") };
 		echo.crowdAwwClips = new[] { Clip("aww") };
 	}

@@ -37,9 +37,9 @@ public static partial class Scenes
 		sudoku.fullAsteroid = Model("Full Asteroid", null, 0f, 0f, 1f).transform;
 		sudoku.gameAsteroid = Place("Game Asteroid", null, 0f, 0f);
 		sudoku.asteroidLightningTarget = Place("Asteroid Lightning Target", null, 0f, 0f);
-		sudoku.asteroidLightningEmitter = Make("Asteroid Lightning");
-		sudoku.hintLightningEmitter = Make("Hint Lightning");
-		sudoku.fireworksGuns = Make("Fireworks");
+		sudoku.asteroidLightningEmitter = Lightning("Asteroid Lightning");
+		sudoku.hintLightningEmitter = Lightning("Hint Lightning");
+		sudoku.fireworksGuns = Fireworks("Fireworks");
 		sudoku.hintEffect = Host.MakePrefab(Make("Hint Effect"));
 		sudoku.historyChangeEffect = Host.MakePrefab(Make("History Change Effect"));
 		sudoku.boardDiscardHalfPrefab = Host.MakePrefab(Make("Board Discard Half").transform);

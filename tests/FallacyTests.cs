@@ -54,6 +54,16 @@ public class FallacyTests : Play
 	}
 
 	[Fact]
+	public void NewGameEffectsAndTheEndAreReceivedAndTheFireworksEmit()
+	{
+		StartQuiz();
+		PlayQuiz(1);
+
+		Assert.DoesNotContain("has no receiver", log.ToString());
+		Assert.True(FallacyManager.instance.fireworksContainer.particleEmitter.emit);
+	}
+
+	[Fact]
 	public void QuizWithAWrongAnswerIsNotAced()
 	{
 		StartQuiz();

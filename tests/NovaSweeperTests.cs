@@ -134,6 +134,7 @@ public class NovaSweeperTests : Play
 		Assert.Equal(States.GameOver, StateManager.instance.State);
 		Run("wait 3", "down 0", "wait 0.1", "up 0", "wait 2.5");
 		Assert.False(Manager.lastDidWin);
+		Assert.Equal(new Vector3(0, 0, -10), Camera.main.transform.position);
 		Assert.Equal((int)(Mathf.Clamp(50000 - 600 * Manager.GameTime, 100, 50000) * share), Manager.lastScore);
 		Assert.Contains("End Game Dialog/Stats: Cleared: " + (share * 100).ToString("N0") + "%", Screen());
 		Assert.Contains("End Game Dialog/Final Score: Final Score: " + Manager.lastScore.ToString("N0"), Screen());

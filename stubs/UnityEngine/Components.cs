@@ -172,6 +172,7 @@ namespace UnityEngine
 	{
 		public bool emit = true, enabled = true;
 		public float minEmission = 50f, maxEmission = 50f;
+		public Vector3 worldVelocity;
 	}
 
 	public class AnimationClip : Object
