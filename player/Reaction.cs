@@ -57,11 +57,11 @@ public static partial class Scenes
 		reaction.gameAsteroid = Place("Game Asteroid", null, 0f, 0.5f);
 		reaction.fullAsteroid = Model("Full Asteroid", null, 0f, 0.5f, 1f).transform;
 
-		// The board: balls go in the Ball Sack, 8 by 8 cells from its origin; bursting balls wait in the Drop Sack.
+		// The board: balls go in the Ball Sack, 8 by 8 cells from its origin; bursting balls wait in the Drop Sack, below the screen.
 		var board = Add<BoardMover>(Make("Board"));
 		Model("Board Top", board.transform, 0f, 0f);
 		Place("Ball Sack", board.transform, -1.54f, 1.54f).gameObject.tag = "Ball Sack";
-		Place("Drop Sack", board.transform, 0f, 0f).gameObject.tag = "Drop Sack";
+		Place("Drop Sack", board.transform, 0f, -10f).gameObject.tag = "Drop Sack";
 		reaction.boardPrefab = Host.MakePrefab(board);
 		reaction.boardDiscardHalfPrefab = Host.MakePrefab(Model("Board Discard Half", null, 0f, 0f).transform);
 

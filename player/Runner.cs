@@ -83,11 +83,13 @@ public class Runner
 		if (hovered != null) Host.MouseEvent(hovered, "OnMouseEnter");
 	}
 
-	/// <summary>The Nth active object of that name gets a whole click, the left button down for one frame.</summary>
+	/// <summary>The pointer moves to the Nth active object of that name, which gets a whole click, the left button down for one frame.</summary>
 	public void Click(string nameAndNumber)
 	{
 		GameObject target = Find(nameAndNumber);
 		if (target == null) return;
+		Vector3 place = Host.ScreenPlace(target);
+		Host.MouseMove(place.x, place.y);
 		Host.MouseEvent(target, "OnMouseEnter");
 		Host.MouseButton(0, true);
 		Host.MouseEvent(target, "OnMouseDown");

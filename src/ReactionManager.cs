@@ -397,8 +397,9 @@ public class ReactionManager : MonoBehaviour
 		if (retryLock) {
 			yield break;
 		}
-		// Makes a running LevelComplete stop at its next lock check, so a retry cannot also
-		// advance the level or count a par.
+		// Stops a running LevelComplete, and makes one started meanwhile stop at its next lock
+		// check, so a retry cannot also advance the level or count a par.
+		StopCoroutine ("LevelComplete");
 		levelCompleteLock = true;
 		AudioSourcex.PlayCrumbAtTransform (retryCrumb, (Camera.main as Camera).transform);
 		// Disposal runs across three frames to catch pieces that appear after the first sweep.

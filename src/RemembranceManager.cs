@@ -296,8 +296,8 @@ public class RemembranceManager : MonoBehaviour
 
 		AudioSourcex.PlayCrumbAtTransform(cardFlipUpCrumb, Camera.main.transform);
 
-		// The first flip only records and locks the card; any flip after two are held is ignored
-		// because both slots are full until the pair resolves.
+		// The first flip only records and locks the card; while two are held every card is locked
+		// until the pair resolves.
 		if (!selectedCard1)
 		{
 			selectedCard1 = card;
@@ -311,7 +311,9 @@ public class RemembranceManager : MonoBehaviour
 		
 				// This wait keeps both cards in selectedCard1/2, so the slots stay occupied until
 				// the match effects run.
+				allCardsLocked = true;
 				yield return new WaitForSeconds(0.08f);
+				allCardsLocked = false;
 				
 				AudioSourcex.PlayCrumbAtTransform(matchCardCrumb, selectedCard2.transform);
 	

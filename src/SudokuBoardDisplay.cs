@@ -228,7 +228,7 @@ public class SudokuBoardDisplay : MonoBehaviour {
 	}
 	
 	public void Save() {
-		if(board == null)
+		if(board == null || board.Completed())
 			return;
 		
 		board.Save();

@@ -75,6 +75,7 @@ public class SudokuManager : MonoBehaviour {
 		while (sunFly.m_IsFlying) {
 			yield return 0;
 		}
+		GUIBase.instance.StartCodeDialog();
 		
 		hour = System.DateTime.Now.Hour;
 		// Hour 0 fails this test and falls through to the evening greeting; only hours 1 to 4

@@ -105,4 +105,15 @@ public class ReactionSceneTests : Play
 		Assert.Equal(2, Game.Shots);
 		Assert.Equal(3, Game.TotalShots);
 	}
+
+	[Fact]
+	public void ARetryJustAfterALevelIsClearedReplaysThatLevel()
+	{
+		NewGame();
+		Run("click Huge Ball(Clone)");
+		Until(() => Game.DropSack.childCount == 0);
+		Run("click Retry", "wait 3");
+		Assert.Equal(1, LevelManager.instance.Level);
+		Assert.Equal(0, Game.eagles);
+	}
 }

@@ -82,6 +82,17 @@ public class RemembranceTests : Play
 		Assert.Equal(a.faceTexture.name, Shown(a));
 	}
 
+	[Fact]
+	public void AThirdCardClickedWhileAMatchIsHeldIsRefused()
+	{
+		RemembranceCard[] cards = Deal(RemembranceManager.Difficulty.Normal);
+		RemembranceCard a = cards[0], c = cards.First(x => x.cardNumber != a.cardNumber);
+		Click(a);
+		Click(Twin(cards, a));
+		Click(c);
+		Assert.Equal("Card Back", Shown(c));
+	}
+
 	[Theory]
 	[InlineData(RemembranceManager.Difficulty.Normal, 700)]
 	[InlineData(RemembranceManager.Difficulty.Hard, 95)]

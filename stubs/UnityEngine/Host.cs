@@ -435,10 +435,10 @@ namespace UnityEngine
 			if (down) Input.mousePressed[button] = true;
 		}
 
-		/// <summary>Sends a mouse event (OnMouseDown, ...) to an object; during a click GUILayer.HitTest answers its element.</summary>
+		/// <summary>Sends a mouse event (OnMouseDown, ...) to an object; until its OnMouseExit GUILayer.HitTest answers its element.</summary>
 		public static void MouseEvent(GameObject go, string name)
 		{
-			hitElement = go.GetComponent(typeof(GUIElement)) as GUIElement;
+			hitElement = name == "OnMouseExit" ? null : go.GetComponent(typeof(GUIElement)) as GUIElement;
 			if (go.Alive && go.activeSelf) Send(go, name, null, false, false);
 		}
 
@@ -462,15 +462,21 @@ namespace UnityEngine
 				var renderer = go.GetComponent<Renderer>();
 				if (guiText != null && guiText.enabled && guiText.text != "") lines.Add(path + ": " + guiText.text);
 				else if (mesh != null && (renderer == null || renderer.enabled) && mesh.text != "") lines.Add(path + ": " + mesh.text);
-				else if (guiTexture != null && guiTexture.enabled)
-					lines.Add(path + " @" + (int)(t.position.x * Screen.width) + "," + (int)(t.position.y * Screen.height) + ": [" + guiTexture.texture?.name + "]");
-				else if (renderer != null && renderer.enabled && mesh == null)
+				else if (guiTexture != null && guiTexture.enabled || renderer != null && renderer.enabled && mesh == null)
 				{
-					Vector3 p = Camera.main != null ? Camera.main.WorldToScreenPoint(t.position) : t.position;
-					lines.Add(path + " @" + (int)p.x + "," + (int)p.y + ": [" + renderer.material.mainTexture?.name + "]");
+					Vector3 p = ScreenPlace(go);
+					lines.Add(path + " @" + (int)p.x + "," + (int)p.y + ": [" + (guiTexture != null && guiTexture.enabled ? guiTexture.texture : renderer.material.mainTexture)?.name + "]");
 				}
 			}
 			return lines;
+		}
+
+		/// <summary>Where an object shows on the screen: a GUI element's viewport position times the screen size, else the main camera's screen point.</summary>
+		public static Vector3 ScreenPlace(GameObject go)
+		{
+			Vector3 p = go.transform.position;
+			if (go.GetComponent(typeof(GUIElement)) != null) return new Vector3(p.x * Screen.width, p.y * Screen.height, 0);
+			return Camera.main != null ? Camera.main.WorldToScreenPoint(p) : p;
 		}
 
 		static IEnumerable<string> PathOf(Transform t) { return t.parent == null ? new[] { t.name } : PathOf(t.parent).Append(t.name); }
