@@ -145,6 +145,7 @@ public static partial class Scenes
 		Add<HelpManager>(manager);
 		Add<QualityManager>(manager);
 		Add<AudioSource>(manager).loop = true;
+		manager.tag = "Music";
 		var audio = Add<AudioManager>(manager);
 		audio.titleMusic = Clip("title music", 120f);
 		audio.gameMusic = Clip("game music", 120f);

@@ -107,6 +107,7 @@ public class CharacterManager : MonoBehaviour
 		indifferentMovesUntilAction = (int)indifferentMovesBetweenCharacterAction.random;
 		badMovesUntilAction = (int)badMovesBetweenCharacterAction.random;
 		goodMovesUntilAction = (int)goodMovesBetweenCharacterAction.random;
+		excellentMovesUntilAction = (int)excellentMovesBetweenCharacterAction.random;
 	}
 
 

@@ -31,9 +31,9 @@ public class EchoGame
 		// partial batch. For example, 7 notes added 3 at a time gives 2 + 1 + 1 = 4 rounds, before
 		// the mix-em and reversal rounds.
 		totalRounds = notesToAdd / rateOfAddition + 1 + (notesToAdd % rateOfAddition == 0 ? 0 : 1) + mixEms + reversals;	
-		// When special rounds would fill every round, all rounds are dealt out in order and the
-		// types are picked at random while both kinds remain.
-		if ((mixEms + reversals) >= totalRounds) {
+		// When special rounds would not fit between the first and the last round, all rounds are
+		// dealt out in order and the types are picked at random while both kinds remain.
+		if ((mixEms + reversals) > totalRounds - 2) {
 			int remainingMixEms = mixEms;
 			int remainingReversals = reversals;
 			for (int i=0; i<totalRounds; i++) {
@@ -171,7 +171,8 @@ public class EchoGame
 		// Mix-em rounds add no notes. Reversal reverses the existing sequence in place.
 		switch (CurrentRoundDescription) {
 			case RoundType.Normal:
-				for (int i=0; i<rateOfAddition; i++) {
+				// The last batch adds only what is left of notesToAdd.
+				for (int i=0; i<rateOfAddition && sequence.Count < startingNotes + notesToAdd; i++) {
 					AddNoteToSequence();
 				}
 				break;

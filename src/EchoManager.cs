@@ -853,6 +853,9 @@ public class EchoManager : MonoBehaviour
 			yield return StartCoroutine("PerformRandomMiniGame");
 			currentLeg++;
 		}
+		// The half's last leg has no next leg to react before it, so it is counted here.
+		if (inputResult == PlayerInputResult.Success)
+			legsWon++;
 		yield return StartCoroutine("PerformBreak");
 		
 		harderMusicPlayed = true;
@@ -877,6 +880,8 @@ public class EchoManager : MonoBehaviour
 			yield return StartCoroutine("PerformRandomMiniGame");
 			currentLeg++;
 		}
+		if (inputResult == PlayerInputResult.Success)
+			legsWon++;
 		
 		yield return StartCoroutine("PlayCustom", "Finale");
 		yield return StartCoroutine("PerformFinale");

@@ -307,6 +307,8 @@ public class EchoUIManager : MonoBehaviour {
 	/// </summary>
 	public void CloseDialogsForEndGame () {
 		if (newGameDialog.Active) {
+			// Closing for the end of a game is no quit, whichever mode the dialog opened in.
+			newGamePreferences.canQuit = false;
 			NewGameCancelPressed();
 		}
 		if (optionsDialogBox.Active) {

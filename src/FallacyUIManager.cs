@@ -348,9 +348,9 @@ public class FallacyUIManager : MonoBehaviour
 				+ "/" + FallacyManager.instance.TotalQuestions;
 
 		float brain = FallacyManager.instance.lastBrainBonus;
-		// The sign is chosen separately from the number. A negative brain value therefore shows
-		// two minus signs, and zero shows as "-0.0%".
-		brainUsage.text = "Brain Usage: " + ((brain > 0) ? "+" : "-") + brain.ToString("N1") + "%";
+		// The sign is chosen separately from the number, so a negative brain value shows one minus
+		// sign and zero shows as "+0.0%".
+		brainUsage.text = "Brain Usage: " + ((brain >= 0) ? "+" : "-") + Mathf.Abs(brain).ToString("N1") + "%";
 
 		finalScore.text = "Final Score: " + ScoreManager.instance.Score.ToString("N0");
 
@@ -427,9 +427,10 @@ public class FallacyUIManager : MonoBehaviour
 	public void CloseDialogsForEndGame ()
 	{
 		// Closes whichever dialogs are open, each through its own cancel or confirm path. A
-		// new-game dialog opened with canQuit will quit the application here.
+		// new-game dialog opened with canQuit closes here without quitting.
 		if (newGameDialog.Active)
 		{
+			newGamePreferences.canQuit = false;
 			NewGameCancelPressed ();
 		}
 

@@ -46,6 +46,7 @@ public class Graph : MonoBehaviour {
 		case "Pipes":
 			gameNamePrefix = "Pi";
 			maxDisplayed = 18;
+			smoothing = 19;
 			break;
 		}
 		blankGraphAlert.SetActive(true);
@@ -72,8 +73,8 @@ public class Graph : MonoBehaviour {
 		GL.Begin(GL.QUADS);
 		
 		// Stops at the second-to-last score since each quad strip joins point i to i+1, so fewer
-		// than two scores draws nothing.
-		for (int i = 0; i < percentages.Length - 1 && i < maxDisplayed; i++) {
+		// than two scores draws nothing, and at most maxDisplayed points span the width.
+		for (int i = 0; i < percentages.Length - 1 && i < maxDisplayed - 1; i++) {
 			Vector3 currStart = new Vector3(i * xIncrement, percentages[i], 1);
 			Vector3 currEnd = new Vector3((i + 1) * xIncrement, percentages[i + 1], 1);
 
@@ -82,8 +83,7 @@ public class Graph : MonoBehaviour {
 			Vector3 botCurrStart = new Vector3(i * xIncrement, -0.10f, 1);
 			Vector3 botCurrEnd = new Vector3((i + 1) * xIncrement, -0.10f, 1);
 
-			// Each segment is cut into smoothing quads; Pipes never sets smoothing, so it stays 0
-			// and no quads are drawn.
+			// Each segment is cut into smoothing quads.
 			for (int j = 0; j < smoothing; j++) {
 				GL.TexCoord2(0, 1);
 				GL.Vertex(TopInterpolation(currStart, currEnd, (float)j / (float)smoothing));

@@ -53,9 +53,8 @@ public class GraphPopup : MonoBehaviour {
 		Vector3 currScale = background.transform.localScale;
 		// Shrink target is relative to activatedSize, not the deactivatedSize set in Start.
 		Vector3 desiredScale = activatedSize * deactivatedSize;
-		// Uses activateLength for the shrink too, so deactivateLength has no effect here.
-		while (startTime < activateLength) {
-			background.transform.localScale = Vector3.Lerp(currScale, desiredScale, startTime / activateLength);
+		while (startTime < deactivateLength) {
+			background.transform.localScale = Vector3.Lerp(currScale, desiredScale, startTime / deactivateLength);
 			startTime += Time.deltaTime;
 			yield return 0;
 		}

@@ -47,7 +47,7 @@ public class PauseManager : MonoBehaviour
 				if(speaker.isPlaying) {
 					// Every source is paused except those tagged UnpausableAudio, and Music is
 					// paused only when pauseMusicToo is set.
-					if(speaker.gameObject.CompareTag("UnpausableAudio")==false || (pauseMusicToo == true  && speaker.gameObject.CompareTag("Music"))) {
+					if((speaker.gameObject.CompareTag("UnpausableAudio")==false && speaker.gameObject.CompareTag("Music")==false) || (pauseMusicToo == true  && speaker.gameObject.CompareTag("Music"))) {
 						speaker.Pause();
 						pausedList.Add(speaker);
 					}

@@ -87,7 +87,7 @@ public class ReactionLevelManager : MonoBehaviour {
 						case 2: // difficulty
 							matched = Regex.Match(line, startOfLineRegex+"difficulty:" + spaceRegex + realNumberRegex + endOfLineRegex);
 							if(matched.Success) {
-								difficulty = Convert.ToSingle(matched.Groups[1].Value);
+								difficulty = Convert.ToSingle(matched.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
 							} else {
 								Debug.Log("Line "+lineCount+" of course info \""+pathToCourseFolder+"\" incorrect.");
 							}

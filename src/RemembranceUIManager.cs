@@ -328,6 +328,8 @@ public class RemembranceUIManager : MonoBehaviour
 	{
 		if (newGameDialog.Active)
 		{
+			// Closing for the end of a game is no quit, whichever mode the dialog opened in.
+			newGamePreferences.canQuit = false;
 			NewGameCancelPressed();
 		}
 

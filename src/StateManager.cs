@@ -43,9 +43,9 @@ public class StateManager : MonoBehaviour
 		}
 		set
 		{
-			// Stores the outgoing state whenever it differs from the one already recorded. Setting
-			// the same state twice therefore leaves PreviousState unchanged.
-			if (previousState != state)
+			// Stores the outgoing state whenever the new one differs from it. Setting the same state
+			// twice therefore leaves PreviousState unchanged.
+			if (value != state)
 			{
 				previousState = state;
 			}

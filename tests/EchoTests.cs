@@ -61,6 +61,24 @@ public class EchoTests : Play
 	}
 
 	[Fact]
+	public void WinningEveryLegEndsWithTheGoodEnding()
+	{
+		// With this seed the ending's 35% draw fails, so only the legs won can bring the good ending.
+		Host.Seed = 1;
+		NewGame();
+		// Each leg is echoed to its end; the finale is then lost at once, which counts no leg.
+		while (true)
+		{
+			Until(() => EchoManager.instance.AwaitingInput);
+			bool finale = EchoManager.instance.congratulationsText.text.StartsWith("Final Round");
+			Echo(wrong: finale);
+			if (finale) break;
+		}
+		Until(() => Screen().Contains("[End Game - "), 30);
+		Assert.Contains("[End Game - Good 0]", Screen());
+	}
+
+	[Fact]
 	public void CodeDialogCancelReturnsWhileTimeIsLeftAndKeepsIt()
 	{
 		ToCodeDialog("Simon");
@@ -110,6 +128,8 @@ public class EchoTests : Play
 		Assert.Equal(0f, Time.timeScale);
 		Assert.Equal(States.DialogBox, StateManager.instance.State);
 		Assert.Contains("Exit Dialog/Exit Question", Screen());
+		// The exit dialog pauses the game but not its music.
+		Assert.True(AudioManager.instance.audio.isPlaying);
 		Run("click Exit Cancel");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal(States.BetweenGames, StateManager.instance.State);

@@ -64,7 +64,7 @@ public class ReactionTests
 		string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 		string course = Path.Combine(dir, "reaction", "courses", "0");
 		Directory.CreateDirectory(course);
-		File.WriteAllText(Path.Combine(course, "info.reactionInfo"), "name: Test\ndifficulty: 2\ndescription: a\ndescription: b\n");
+		File.WriteAllText(Path.Combine(course, "info.reactionInfo"), "name: Test\ndifficulty: 2.5\ndescription: a\ndescription: b\n");
 		string[] rows = { "40000000", "00000000", "00000000", "00000000", "00000000", "00000000", "00000000", "00000001" };
 		File.WriteAllText(Path.Combine(course, "1.reaction"), Level(3, rows));
 		rows[4] = "0000000";
@@ -72,12 +72,16 @@ public class ReactionTests
 		rows[4] = "00000000";
 		File.WriteAllText(Path.Combine(course, "3.reaction"), Level(5, rows));
 		GameObject[] prefabs = Prefabs();
+		// The course files are read alike where a comma is the decimal separator.
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		ReactionLevelManager manager = Load(dir, prefabs);
+		System.Globalization.CultureInfo.CurrentCulture = culture;
 		Directory.Delete(dir, true);
 
 		ReactionLevelManager.Course parsed = manager.GetCourse(0);
 		Assert.Equal("Test", parsed.name);
-		Assert.Equal(2f, parsed.difficulty);
+		Assert.Equal(2.5f, parsed.difficulty);
 		Assert.Equal("a\nb\n", parsed.description);
 		Assert.Equal(1, parsed.numberOfLevels);
 		Assert.Equal(3, parsed.coursePar);

@@ -50,6 +50,17 @@ public class SharedManagerTests : Play
 	}
 
 	[Fact]
+	public void SettingTheSameStateTwiceKeepsTheStateBeforeIt()
+	{
+		Host.RegisterScene("Probe", () => Scenes.Add<StateManager>(Managers("Echo")));
+		Host.LoadScene("Probe");
+		StateManager.instance.State = States.Playing;
+		StateManager.instance.State = States.Paused;
+		StateManager.instance.State = States.Paused;
+		Assert.Equal(States.Playing, StateManager.instance.PreviousState);
+	}
+
+	[Fact]
 	public void ScoreAndLevelLabelsFollowTheirValues()
 	{
 		Host.RegisterScene("Probe", () => Managers("Reaction"));
