@@ -191,11 +191,11 @@ public class EchoManager : MonoBehaviour
 				// Points per correct note are baseScore × round weight × Skill, truncated; with
 				// the defaults and skill 10, that is 1000 in a normal round, 2000 in a mix'em
 				// round and 3000 in a reversal round.
-				ScoreManager.instance.Score += (int)(((float)roundTypeScoreWeights.baseScore * roundTypeScoreWeights.normalRoundWeight) * Skill);
+				ScoreManager.instance.Score += (int)((roundTypeScoreWeights.baseScore * roundTypeScoreWeights.normalRoundWeight) * Skill);
 			} else if (game.CurrentRoundDescription == EchoGame.RoundType.MixEm) {
-				ScoreManager.instance.Score += (int)(((float)roundTypeScoreWeights.baseScore * roundTypeScoreWeights.mixEmRoundWeight) * Skill);
+				ScoreManager.instance.Score += (int)((roundTypeScoreWeights.baseScore * roundTypeScoreWeights.mixEmRoundWeight) * Skill);
 			} else if (game.CurrentRoundDescription == EchoGame.RoundType.Reversal) {
-				ScoreManager.instance.Score += (int)(((float)roundTypeScoreWeights.baseScore * roundTypeScoreWeights.reversalRoundWeight) * Skill);
+				ScoreManager.instance.Score += (int)((roundTypeScoreWeights.baseScore * roundTypeScoreWeights.reversalRoundWeight) * Skill);
 			}
 			currentNote++;
 			notesTotal++;
