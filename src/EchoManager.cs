@@ -496,22 +496,15 @@ public class EchoManager : MonoBehaviour
 		CharacterManager.instance.PlayRandomHint();
 		while (CharacterManager.instance.State == CharacterManager.States.hint) {yield return 0;}
 		
-		EchoButton[] buttons = this.buttons;
-		EchoButton button;
-		int len = buttons.Length;
-		for (int i = 0; i < len; i++) {
-			button = buttons[i];
-			button.StartCoroutine("MixEm");
+		for (int i = 0; i < buttons.Length; i++) {
+			buttons[i].StartCoroutine("MixEm");
 		}
 		
 		yield return new WaitForSeconds(0.1f);
 		
 		// Give the button strings a change to update
-		buttons = this.buttons;
-		len = buttons.Length;
-		for (int i = 0; i < len; i++) {
-			button = buttons[i];
-			button.UpdateButtonString();
+		for (int i = 0; i < buttons.Length; i++) {
+			buttons[i].UpdateButtonString();
 		}
 		
 		yield return new WaitForSeconds(0.5f);
@@ -520,22 +513,15 @@ public class EchoManager : MonoBehaviour
 	// Main diddy boom boom style of gameplay, but a lot quieter
 	IEnumerator MixEmQuietly()
 	{
-		EchoButton[] buttons = this.buttons;
-		EchoButton button;
-		int len = buttons.Length;
-		for (int i = 0; i < len; i++) {
-			button = buttons[i];
-			button.StartCoroutine("MixEm");
+		for (int i = 0; i < buttons.Length; i++) {
+			buttons[i].StartCoroutine("MixEm");
 		}
 		
 		yield return new WaitForSeconds(0.11415525f);
 		
 		// Give the button strings a change to update
-		buttons = this.buttons;
-		len = buttons.Length;
-		for (int i = 0; i < len; i++) {
-			button = buttons[i];
-			button.UpdateButtonString();
+		for (int i = 0; i < buttons.Length; i++) {
+			buttons[i].UpdateButtonString();
 		}
 		
 		yield return new WaitForSeconds(0.11415525f);
