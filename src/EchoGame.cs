@@ -66,25 +66,25 @@ public class EchoGame
 			ArrayList reversalRounds = new ArrayList();	
 			for (int i=0; i<mixEms; i++)
 			{
-				int index = 0;
+				int attempts = 0;
 				int roundNumber = 0;
 				do {
 					// The upper bound is exclusive, so the first and last rounds are never
 					// special. The retry cap stops the loop when free rounds run out, and
 					// duplicates are then allowed.
 					roundNumber = Random.Range(1,totalRounds-1);
-					index++;
-				} while (mixEmRounds.Contains(roundNumber) && index < 100000);
+					attempts++;
+				} while (mixEmRounds.Contains(roundNumber) && attempts < 100000);
 				mixEmRounds.Add(roundNumber);
 			}
 			for (int i=0; i<reversals; i++)
 			{
-				int index = 0;
+				int attempts = 0;
 				int roundNumber = 0;
 				do {
 					roundNumber = Random.Range(1,totalRounds-1);
-					index++;
-				} while ((reversalRounds.Contains(roundNumber) || mixEmRounds.Contains(roundNumber)) && index < 100000);
+					attempts++;
+				} while ((reversalRounds.Contains(roundNumber) || mixEmRounds.Contains(roundNumber)) && attempts < 100000);
 				reversalRounds.Add(roundNumber);
 			}
 			for (int i=0; i<totalRounds; i++)

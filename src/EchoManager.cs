@@ -284,12 +284,12 @@ public class EchoManager : MonoBehaviour
 			
 			// The GUILayer is looked up again on every frame, so the camera may change while this
 			// waits.
-			GUILayer ask = (Camera.main.GetComponent(typeof(GUILayer)) as GUILayer);
+			GUILayer guiLayer = (Camera.main.GetComponent(typeof(GUILayer)) as GUILayer);
 			
 			// Wait for a key or mouse button
 			if (Input.anyKey || Input.GetMouseButton(0) || Input.GetMouseButton(2) || Input.GetMouseButton(3)) {
 				// But not on a UI component
-				if (ask.HitTest(Input.mousePosition) == null) {
+				if (guiLayer.HitTest(Input.mousePosition) == null) {
 					StopAttract();
 					EchoUIManager.instance.CloseDialogsForEndGame();
 					EchoUIManager.instance.StartNewGameDialog(false);
@@ -592,14 +592,14 @@ public class EchoManager : MonoBehaviour
 					goodMoveDelay--;
 					if (goodMoveDelay < 0)
 						CharacterManager.instance.MadeGoodMove();
-					bool use = false;
+					bool tauntPlayed = false;
 					while (CharacterManager.instance.State == CharacterManager.States.goodMove) {
-						use = true;
+						tauntPlayed = true;
 						yield return 0;
 					}
 					// If no taunt played, a short pause still separates rounds: twice the note
 					// delay, but never less than 0.3 s.
-					if (!use)
+					if (!tauntPlayed)
 						yield return new WaitForSeconds(Mathf.Max(game.sequenceDelay * 2.0f, 0.3f));
 					break;
 				case PlayerInputResult.Wrong:
@@ -673,15 +673,15 @@ public class EchoManager : MonoBehaviour
 		int which = Random.Range(0, gameTypes.Length);
 		// Games are built 10 points above the stored skill, so a first-time player at the default
 		// skill of 10 plays at difficulty 20.
-		float multipliedSkill = Skill + 10.0f;
+		float level = Skill + 10.0f;
 		if (debug.gameTypeOverride.on) {
 			// An override index past the four game types picks the finale gameplay instead.
 			if (debug.gameTypeOverride.gameTypeToOverrideWith >= gameTypes.Length)
-				this.game = new EchoGame(finaleGameplay, multipliedSkill);
+				this.game = new EchoGame(finaleGameplay, level);
 			else
-				this.game = new EchoGame(gameTypes[debug.gameTypeOverride.gameTypeToOverrideWith], multipliedSkill);
+				this.game = new EchoGame(gameTypes[debug.gameTypeOverride.gameTypeToOverrideWith], level);
 		} else {
-			this.game = new EchoGame(gameTypes[which], multipliedSkill);
+			this.game = new EchoGame(gameTypes[which], level);
 		}
 		
 		// Show arrive message
@@ -810,14 +810,14 @@ public class EchoManager : MonoBehaviour
 			yield return StartCoroutine("PlayCustom", "Start");
 
 		// Play each leg
-		bool harderMusicPlayed = true;
+		bool firstLegOfHalf = true;
 		// With 6 mini-games the first half runs legs 1 to 3, then the break, then the second half
 		// runs legs 4 and 5 (while currentLeg < 6); the finale takes the sixth slot.
 		while (currentLeg <= totalNumberOfMiniGames / 2) {
 			
 			// This flag skips the reaction before the first leg of each half, because there is no
 			// earlier leg in that half to react to.
-			if (!harderMusicPlayed) {
+			if (!firstLegOfHalf) {
 				// React to the previous leg
 				switch (inputResult) {
 				case PlayerInputResult.Success:
@@ -834,7 +834,7 @@ public class EchoManager : MonoBehaviour
 					break;
 				}
 			}
-			harderMusicPlayed = false;
+			firstLegOfHalf = false;
 			
 			yield return StartCoroutine("PerformRandomMiniGame");
 			currentLeg++;
@@ -844,10 +844,10 @@ public class EchoManager : MonoBehaviour
 			legsWon++;
 		yield return StartCoroutine("PerformBreak");
 		
-		harderMusicPlayed = true;
+		firstLegOfHalf = true;
 		while (currentLeg < totalNumberOfMiniGames) {
 			
-			if (!harderMusicPlayed) {
+			if (!firstLegOfHalf) {
 				// React to the previous leg
 				switch (inputResult) {
 				case PlayerInputResult.Success:
@@ -862,7 +862,7 @@ public class EchoManager : MonoBehaviour
 					break;
 				}
 			}
-			harderMusicPlayed = false;
+			firstLegOfHalf = false;
 			yield return StartCoroutine("PerformRandomMiniGame");
 			currentLeg++;
 		}
