@@ -88,7 +88,7 @@ public class EchoButton : MonoBehaviour
 		// Brightness eases from 1 towards 0 at twice the frame time, so a blink fades in well
 		// under a second.
 		brightness = Mathfx.Sinerp(brightness, 0, Time.deltaTime*2f);
-		float gray = Mathf.Lerp(0.3f, 0.5f, brightness);
+		float gray = Mathf.Lerp(minColor, maxColor, brightness);
 		var finalColor = new Color(gray, gray, gray, 1);
 		renderer.material.SetColor("_Illumination", finalColor);
 		renderer.material.color = new Color(1,1,1,Mathf.Lerp(minGlow, maxGlow, brightness));
