@@ -197,10 +197,10 @@ public class EchoUIManager : MonoBehaviour {
 		foreach (Transform graph in graphContainer) {
 			Destroy(graph.gameObject);
 		}
-		Transform t = Instantiate(graphPrefab, graphContainer.position, graphContainer.rotation) as Transform;
-		t.parent = graphContainer;
+		Transform newGraph = Instantiate(graphPrefab, graphContainer.position, graphContainer.rotation) as Transform;
+		newGraph.parent = graphContainer;
 		// Parenting keeps the world scale, so reset the local scale to match the prefab.
-		t.localScale = Vector3.one;
+		newGraph.localScale = Vector3.one;
 	}
 	public void StartNewGameDialog () {
 		StartNewGameDialog(false);
