@@ -341,7 +341,7 @@ public class FallacyData : MonoBehaviour {
 				
 				string element = "";
 
-				string[] array;
+				string[] wrongChoices;
 
 				try
 				{
@@ -376,13 +376,13 @@ public class FallacyData : MonoBehaviour {
 										// A rejected item's wrong answers are not cleared, so they
 										// build up into the next question.
 										if(question != null && answer != null && wrongAnswers.Count >= 3) {
-											array = new string[wrongAnswers.Count];
+											wrongChoices = new string[wrongAnswers.Count];
 
 											for(int i = 0; i < wrongAnswers.Count; i++) {
-												array[i] = wrongAnswers[i] as string;
+												wrongChoices[i] = wrongAnswers[i] as string;
 											}
 
-											questionList.Add(new QuestionData(question, answer, array));
+											questionList.Add(new QuestionData(question, answer, wrongChoices));
 											question = null;
 											answer = null;
 											wrongAnswers.Clear();
@@ -439,8 +439,8 @@ public class FallacyData : MonoBehaviour {
 				string element = "";
 
 				string[] names;
-				ArrayList array;
-				string[] array2;
+				ArrayList wrongChoiceList;
+				string[] wrongChoices;
 
 				try
 				{
@@ -482,14 +482,14 @@ public class FallacyData : MonoBehaviour {
 											// first, since FallacyNames reads the fallacies array.
 											names = FallacyNames;
 
-											array = new ArrayList();
+											wrongChoiceList = new ArrayList();
 
 											// Matching is against Name, where line breaks have
 											// become spaces. An answer written with a line break
 											// is not removed from the wrong choices.
 											for(int i = 0; i < names.Length; i++) {
 												if(names[i] != answer)
-													array.Add(names[i]);
+													wrongChoiceList.Add(names[i]);
 											}
 
 											// A WrongAnswer that repeats a fallacy name is added a
@@ -497,16 +497,16 @@ public class FallacyData : MonoBehaviour {
 											// and the retry loops still reject it as a duplicate.
 											for(int i = 0; i < wrongAnswers.Count; i++) {
 												if((wrongAnswers[i] as string) != answer)
-													array.Add(wrongAnswers[i]);
+													wrongChoiceList.Add(wrongAnswers[i]);
 											}
 
-											array2 = new string[array.Count];
+											wrongChoices = new string[wrongChoiceList.Count];
 
-											for(int i = 0; i < array.Count; i++) {
-												array2[i] = array[i] as string;
+											for(int i = 0; i < wrongChoiceList.Count; i++) {
+												wrongChoices[i] = wrongChoiceList[i] as string;
 											}
 
-											questionList.Add(new QuestionData(question, answer, array2));
+											questionList.Add(new QuestionData(question, answer, wrongChoices));
 											question = null;
 											answer = null;
 											wrongAnswers.Clear();
@@ -549,11 +549,11 @@ public class FallacyData : MonoBehaviour {
 
 		// Files are numbered quiz1, quiz2, and so on. Loading stops at the first missing number,
 		// so a gap hides every later quiz.
-		string str = Application.dataPath + "/fallacy/quiz" + (i + 1) + ".xml";
+		string path = Application.dataPath + "/fallacy/quiz" + (i + 1) + ".xml";
 
-		while(File.Exists(str)) {
+		while(File.Exists(path)) {
 			try {
-				Quiz q = LoadQuiz(str);
+				Quiz q = LoadQuiz(path);
 
 				if(q != null) {
 					quizList.Add(q);
@@ -565,7 +565,7 @@ public class FallacyData : MonoBehaviour {
 
 			i++;
 
-			str = Application.dataPath + "/fallacy/quiz" + (i + 1) + ".xml";
+			path = Application.dataPath + "/fallacy/quiz" + (i + 1) + ".xml";
 		}
 
 		quizzes = new Quiz[quizList.Count];
