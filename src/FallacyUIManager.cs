@@ -230,10 +230,10 @@ public class FallacyUIManager : MonoBehaviour
 			Destroy(graphTransform.gameObject);
 		}
 
-		Transform graphPoint = Instantiate(graphPrefab, graphContainer.position, graphContainer.rotation) as Transform;
-		graphPoint.parent = graphContainer;
+		Transform graph = Instantiate(graphPrefab, graphContainer.position, graphContainer.rotation) as Transform;
+		graph.parent = graphContainer;
 		// Reset after parenting, because reparenting adjusts localScale to keep the world scale.
-		graphPoint.localScale = Vector3.one;
+		graph.localScale = Vector3.one;
 
 		UpdateNewGameText();
 
