@@ -37,25 +37,25 @@ public class GraphPopup : MonoBehaviour {
 	
 	IEnumerator Activate () {
 		background.gameObject.SetActiveRecursively(true);
-		float startTime = 0;
+		float elapsed = 0;
 		Vector3 currScale = background.transform.localScale;
 		// Starts from the current scale so a half-finished shrink grows back without jumping.
-		while (startTime < activateLength) {
-			background.transform.localScale = Vector3x.Berp(currScale, activatedSize, startTime / activateLength);
-			startTime += Time.deltaTime;
+		while (elapsed < activateLength) {
+			background.transform.localScale = Vector3x.Berp(currScale, activatedSize, elapsed / activateLength);
+			elapsed += Time.deltaTime;
 			yield return 0;
 		}
 		background.transform.localScale = activatedSize;
 	}
 	
 	IEnumerator Deactivate () {
-		float startTime = 0;
+		float elapsed = 0;
 		Vector3 currScale = background.transform.localScale;
 		// Shrink target is relative to activatedSize, not the deactivatedSize set in Start.
 		Vector3 desiredScale = activatedSize * deactivatedSize;
-		while (startTime < deactivateLength) {
-			background.transform.localScale = Vector3.Lerp(currScale, desiredScale, startTime / deactivateLength);
-			startTime += Time.deltaTime;
+		while (elapsed < deactivateLength) {
+			background.transform.localScale = Vector3.Lerp(currScale, desiredScale, elapsed / deactivateLength);
+			elapsed += Time.deltaTime;
 			yield return 0;
 		}
 		background.transform.localScale = desiredScale;
