@@ -204,7 +204,7 @@ public partial class NovaSweeperBoard : MonoBehaviour
 		GameNameManager.SetInt("LastImage", r);
 
 		backgroundDescription.text = NovaSweeperBackground.instance.backgroundDescriptions[r];
-		backgroundImage.material.mainTexture = (Texture)NovaSweeperBackground.instance.backgroundImages[r];
+		backgroundImage.material.mainTexture = NovaSweeperBackground.instance.backgroundImages[r];
 		
 		
 		backgroundDescriptionMaterial.color = new Color(0,0,0,0.0f);
