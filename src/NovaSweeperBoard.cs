@@ -190,21 +190,21 @@ public partial class NovaSweeperBoard : MonoBehaviour
 		boardText.font.material.color = Color.black;
 		boardText.font.material.SetColor("_Emission", new Color(0.5F,0.5F,0.5F,0.0f));
 		// Find one to play
-		int r, last;
-		r = -1;
+		int image, last;
+		image = -1;
 		last = GameNameManager.GetInt("LastImage", -1);
 		
 		// Rerolls until the image differs from the last one shown; with a single image this never
 		// ends.
 		do
 		{
-			r = Random.Range(0,NovaSweeperBackground.instance.backgroundImages.Length);	
-		}while(r == last);
+			image = Random.Range(0,NovaSweeperBackground.instance.backgroundImages.Length);	
+		}while(image == last);
 		
-		GameNameManager.SetInt("LastImage", r);
+		GameNameManager.SetInt("LastImage", image);
 
-		backgroundDescription.text = NovaSweeperBackground.instance.backgroundDescriptions[r];
-		backgroundImage.material.mainTexture = NovaSweeperBackground.instance.backgroundImages[r];
+		backgroundDescription.text = NovaSweeperBackground.instance.backgroundDescriptions[image];
+		backgroundImage.material.mainTexture = NovaSweeperBackground.instance.backgroundImages[image];
 		
 		
 		backgroundDescriptionMaterial.color = new Color(0,0,0,0.0f);
