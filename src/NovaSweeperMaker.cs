@@ -15,27 +15,27 @@ public class NovaSweeperMaker : MonoBehaviour
 	{
 		NovaSweeperManager.Difficulty diff = NovaSweeperManager.instance.difficulty;
 
-		NovaSweeperBoard p;
+		NovaSweeperBoard prefab;
 
 		// Prefab per difficulty; any unknown value falls back to the small board, matching the
 		// board's own default.
 		switch(diff)
 		{
 		case NovaSweeperManager.Difficulty.Satellite:
-			p = smallBoardPrefab;
+			prefab = smallBoardPrefab;
 			break;
 		case NovaSweeperManager.Difficulty.Moon:
-			p = mediumBoardPrefab;
+			prefab = mediumBoardPrefab;
 			break;
 		case NovaSweeperManager.Difficulty.Lunatic:
-			p = largeBoardPrefab;
+			prefab = largeBoardPrefab;
 			break;
 		default:
-			p = smallBoardPrefab;
+			prefab = smallBoardPrefab;
 			break;
 		}
 
-		NovaSweeperBoard board = Instantiate(p, transform.position, transform.rotation) as NovaSweeperBoard;
+		NovaSweeperBoard board = Instantiate(prefab, transform.position, transform.rotation) as NovaSweeperBoard;
 
 		NovaSweeperManager.instance.board = board;
 
