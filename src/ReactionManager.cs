@@ -401,7 +401,7 @@ public class ReactionManager : MonoBehaviour
 		// check, so a retry cannot also advance the level or count a par.
 		StopCoroutine ("LevelComplete");
 		levelCompleteLock = true;
-		AudioSourcex.PlayCrumbAtTransform (retryCrumb, (Camera.main as Camera).transform);
+		AudioSourcex.PlayCrumbAtTransform (retryCrumb, Camera.main.transform);
 		// Disposal runs across three frames to catch pieces that appear after the first sweep.
 		DisposeGamePiecesNow ();
 		yield return 0;
