@@ -141,8 +141,8 @@ public class ReactionManager : MonoBehaviour
 		// On a click the remaining animation runs ten times faster instead of being cut, so it
 		// still reaches its end.
 		if (anim.isPlaying) {
-			foreach (AnimationState a in anim) {
-				a.speed *= 10;
+			foreach (AnimationState state in anim) {
+				state.speed *= 10;
 			}
 		}
 		while (anim.isPlaying) {
@@ -205,20 +205,20 @@ public class ReactionManager : MonoBehaviour
 		tBoard.transform.localPosition = Vector3.zero;
 		tBoard.transform.localScale = Vector3.one;
 		currentBoard = tBoard.gameObject;
-		Transform tTransform = Instantiate (boardDiscardHalfPrefab, gameAsteroid.position, gameAsteroid.rotation) as Transform;
-		tTransform.transform.parent = gameAsteroid;
-		tTransform.transform.localPosition = Vector3.zero;
-		tTransform.transform.localScale = Vector3.one;
+		Transform tDiscardHalf = Instantiate (boardDiscardHalfPrefab, gameAsteroid.position, gameAsteroid.rotation) as Transform;
+		tDiscardHalf.transform.parent = gameAsteroid;
+		tDiscardHalf.transform.localPosition = Vector3.zero;
+		tDiscardHalf.transform.localScale = Vector3.one;
 
-		GameObject	tGameObject = GameObject.FindWithTag ("Ball Sack");
-		if (tGameObject) {
-			ballSack = tGameObject.transform;
+		GameObject	tSack = GameObject.FindWithTag ("Ball Sack");
+		if (tSack) {
+			ballSack = tSack.transform;
 		} else {
 			Debug.Log ("Error: Cannot find ball sack.");
 		}
-		tGameObject = GameObject.FindWithTag ("Drop Sack");
-		if (tGameObject) {
-			dropSack = tGameObject.transform;
+		tSack = GameObject.FindWithTag ("Drop Sack");
+		if (tSack) {
+			dropSack = tSack.transform;
 		} else {
 			Debug.Log ("Error: Cannot find drop sack.");
 		}
@@ -530,9 +530,9 @@ public class ReactionManager : MonoBehaviour
 
 				// Every cell is instantiated, so each of the 64 entries in level.pieces must hold
 				// a prefab.
-				GameObject tObj = Instantiate (level.pieces[i, j], ballSack.TransformDirection (position), ballSack.rotation) as GameObject;
-				tObj.transform.parent = ballSack;
-				tObj.transform.localPosition = position;
+				GameObject tPiece = Instantiate (level.pieces[i, j], ballSack.TransformDirection (position), ballSack.rotation) as GameObject;
+				tPiece.transform.parent = ballSack;
+				tPiece.transform.localPosition = position;
 			}
 		}
 
