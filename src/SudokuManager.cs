@@ -134,8 +134,8 @@ public class SudokuManager : MonoBehaviour {
 		// If the user clicked while the animation was still running, every state is sped up
 		// tenfold so it finishes quickly instead of being cut off.
 		if (anim.isPlaying) {
-			foreach (AnimationState anim2 in anim) {
-				anim2.speed = anim2.speed * 10f;
+			foreach (AnimationState state in anim) {
+				state.speed = state.speed * 10f;
 			}
 		}
 		
