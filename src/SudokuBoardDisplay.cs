@@ -548,22 +548,22 @@ public class SudokuBoardDisplay : MonoBehaviour {
 			int mm_row=0;
 			int mm_col=0;
 			
-			// mouseRem is the fraction of the cell above its bottom edge, since screenSpace.y
+			// mouseRemRow is the fraction of the cell above its bottom edge, since screenSpace.y
 			// grows upward while srow counts down from the top. Near the top (above .66) mm_row
 			// stays 0, so the top third of a cell picks marks 1-3 and the bottom third picks 7-9.
-			float mouseRem = screenSpace.y-(8-srow);
-			float mouseRem2 = screenSpace.x-scol;
+			float mouseRemRow = screenSpace.y-(8-srow);
+			float mouseRemCol = screenSpace.x-scol;
 			
-			if(mouseRem < .66f)
+			if(mouseRemRow < .66f)
 				mm_row++;
 				
-			if(mouseRem < .33f)
+			if(mouseRemRow < .33f)
 				mm_row++;
 			
-			if(mouseRem2 > .33f)
+			if(mouseRemCol > .33f)
 				mm_col++;
 			
-			if(mouseRem2 > .66f)
+			if(mouseRemCol > .66f)
 				mm_col++;
 				
 			// Maps the pointer's third-of-cell position to a pencil mark from 1 to 9, for example
