@@ -229,14 +229,14 @@ public class SplashManager : MonoBehaviour
         StartCoroutine("Highlight");
 
 
-        bool somethingIsMoving = false;
+        bool nothingIsMoving = false;
 
 
-        // The loop variable is inverted: it becomes true only when no title character and not the
+        // The loop variable becomes true only when no title character and not the
         // title back is still flying or zooming.
-        while (!somethingIsMoving)
+        while (!nothingIsMoving)
         {
-            somethingIsMoving = true;
+            nothingIsMoving = true;
 
             foreach (Transform title in titleCharacters)
             {
@@ -245,7 +245,7 @@ public class SplashManager : MonoBehaviour
                 {
                     if (flyTitle.m_IsFlying)
                     {
-                        somethingIsMoving = false;
+                        nothingIsMoving = false;
                     }
                 }
 
@@ -254,7 +254,7 @@ public class SplashManager : MonoBehaviour
                 {
     		        if (zoomTitle.m_IsZooming)
     		        {
-                        somethingIsMoving = false;
+                        nothingIsMoving = false;
     		        }
                 }
 
@@ -263,7 +263,7 @@ public class SplashManager : MonoBehaviour
             
 		    if(titleBack.m_IsZooming)
 		    {
-                somethingIsMoving = false;
+                nothingIsMoving = false;
 		    }
 
             // Pause the game here.
@@ -316,11 +316,11 @@ public class SplashManager : MonoBehaviour
 
 		GUITextureHighlight.Highlight(bigBang.GetComponent(typeof(GUITexture)) as GUITexture, 2);
 
-		bool somethingIsMoving = false;
+		bool nothingIsMoving = false;
 
-		while (!somethingIsMoving)
+		while (!nothingIsMoving)
 		{
-			somethingIsMoving = true;
+			nothingIsMoving = true;
 			
 			foreach (Transform title in titleCharacters)
 			{
@@ -329,7 +329,7 @@ public class SplashManager : MonoBehaviour
 				{
 					if (flyTitle.m_IsFlying)
 					{
-						somethingIsMoving = false;
+						nothingIsMoving = false;
 					}
 				}
 				
@@ -338,7 +338,7 @@ public class SplashManager : MonoBehaviour
 				{
 					if (zoomTitle.m_IsZooming)
 					{
-						somethingIsMoving = false;
+						nothingIsMoving = false;
 					}
 				}
 				
@@ -347,7 +347,7 @@ public class SplashManager : MonoBehaviour
 			
 			if(titleBack.m_IsZooming)
 			{
-				somethingIsMoving = false;
+				nothingIsMoving = false;
 			}
 			
             yield return 0;
