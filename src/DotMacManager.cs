@@ -126,26 +126,25 @@ public class DotMacManager : MonoBehaviour
 			return;
 		}
 		
-		string myString;
+		string html;
 		
 		// Open the stream and read it back.
 		using (StreamReader sr = new StreamReader("/tmp/bbbrg/index.html"))
 		{
-			myString = sr.ReadToEnd();
+			html = sr.ReadToEnd();
 		} 
 		
 		// modify
-		myString = Regex.Replace(myString, "__USERNAME__", firstName);
-		myString = Regex.Replace(myString, "__BRAINUSAGE__", "Brain Usage: " + ((int)BrainManager.instance.BrainUsage).ToString("N0") + "%");
+		html = Regex.Replace(html, "__USERNAME__", firstName);
+		html = Regex.Replace(html, "__BRAINUSAGE__", "Brain Usage: " + ((int)BrainManager.instance.BrainUsage).ToString("N0") + "%");
 
 		foreach (string name in GameNameManager.instance.GameNames)
 		{	
-			myString = Regex.Replace(myString, "__" + name.ToUpper() + "HIGHSCOREDATE__", PlayerPrefs.GetString(name + "BestDate", "Never Played!"));
-			myString = Regex.Replace(myString, "__" + name.ToUpper() + "HIGHSCORE__", PlayerPrefs.GetInt(name + "BestScore", 0).ToString("N0"));
+			html = Regex.Replace(html, "__" + name.ToUpper() + "HIGHSCOREDATE__", PlayerPrefs.GetString(name + "BestDate", "Never Played!"));
+			html = Regex.Replace(html, "__" + name.ToUpper() + "HIGHSCORE__", PlayerPrefs.GetInt(name + "BestScore", 0).ToString("N0"));
 			
 			// write in the recent scores
-			int numberOfScores = HighscoreManager.instance.NumberOfScores(name);
-			int scores = numberOfScores;
+			int scores = HighscoreManager.instance.NumberOfScores(name);
 			int index = 0;
 			string scoreString = "";
 			// Scores are walked from the highest index down, so the newest up to four appear
@@ -157,11 +156,11 @@ public class DotMacManager : MonoBehaviour
 				string scoreDate = PlayerPrefs.GetString(name + "Date" + scores);
 				
 				string thisScore = Regex.Replace(scoreEntry, "__DATE__", scoreDate);
-				thisScore = Regex.Replace(thisScore, "__SCORE__", "" + scoreValue.ToString("N0"));
+				thisScore = Regex.Replace(thisScore, "__SCORE__", scoreValue.ToString("N0"));
 				scoreString += thisScore;
 				index++;
 			}
-			myString = Regex.Replace(myString, "__" + name.ToUpper() + "SCOREENTRIES__", scoreString);
+			html = Regex.Replace(html, "__" + name.ToUpper() + "SCOREENTRIES__", scoreString);
 		}
 		
 		
@@ -169,7 +168,7 @@ public class DotMacManager : MonoBehaviour
 		// write back the customized file
 		using (StreamWriter sw = new StreamWriter("/tmp/bbbrg/index.html"))
 		{
-			sw.Write(myString);	
+			sw.Write(html);	
 		}	
 	}
 }
