@@ -759,9 +759,9 @@ public class CharacterManager : MonoBehaviour
 				angle -= 360.0f;
 			}
 			// The modulo sends exactly 360 back to sector 0.
-			int eight = ((int)(angle/45.0f)) % 8;	
+			int sector = ((int)(angle/45.0f)) % 8;	
 			
-			switch (eight)
+			switch (sector)
 			{
 			case 0:
 					return eyeFollowUM;
