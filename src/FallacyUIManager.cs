@@ -230,10 +230,10 @@ public class FallacyUIManager : MonoBehaviour
 			Destroy(graphTransform.gameObject);
 		}
 
-		Transform graph = Instantiate(graphPrefab, graphContainer.position, graphContainer.rotation) as Transform;
-		graph.parent = graphContainer;
+		Transform newGraph = Instantiate(graphPrefab, graphContainer.position, graphContainer.rotation) as Transform;
+		newGraph.parent = graphContainer;
 		// Reset after parenting, because reparenting adjusts localScale to keep the world scale.
-		graph.localScale = Vector3.one;
+		newGraph.localScale = Vector3.one;
 
 		UpdateNewGameText();
 
