@@ -35,8 +35,8 @@ public class NovaSweeperBackground : MonoBehaviour
 
 
 	/// <summary>
-	/// Presumably paired by index with backgroundDescriptions. The shown code does not enforce that
-	/// both arrays have the same length.
+	/// Paired by index with backgroundDescriptions. Nothing checks that both arrays have the same
+	/// length.
 	/// </summary>
 	public UnityEngine.Texture2D[] backgroundImages;
 	public string[] backgroundDescriptions;
